@@ -44,12 +44,33 @@ static bool Tap(string command)
 	{
 		switch(command)
 		{
-			case "cpu": menu.OnVsCPU(); return true;
-			case "human": menu.OnVsHuman(); return true;
-			case "more": menu.OnMoreGames(); return true;
-			case "close": if(menu.closeButton.activeSelf) menu.OnCloseButton(); return true;
-			case "yes": if(menu.quitPanel.activeSelf) menu.OnYesQuit(); return true;
-			case "no": if(menu.quitPanel.activeSelf) menu.OnNoQuit(); return true;
+			case "cpu":
+				menu.OnVsCPU();
+				return true;
+			case "human":
+				menu.OnVsHuman();
+				return true;
+			case "more":
+				menu.OnMoreGames();
+				return true;
+			case "close":
+				if(menu.closeButton.activeSelf)
+				{
+					menu.OnCloseButton();
+				}
+				return true;
+			case "yes":
+				if(menu.quitPanel.activeSelf)
+				{
+					menu.OnYesQuit();
+				}
+				return true;
+			case "no":
+				if(menu.quitPanel.activeSelf)
+				{
+					menu.OnNoQuit();
+				}
+				return true;
 		}
 	}
 	else if(ui != null)
