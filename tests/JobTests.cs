@@ -315,7 +315,7 @@ public class JobTests
 	}
 
 	// Lays a position, passes the turn to the CPU and returns the cell it plays.
-	string CpuPlays(params string[] rows)
+	static string CpuPlays(params string[] rows)
 	{
 		Engine.StartAt("Loading");
 		Game game = OpenGame(true);
