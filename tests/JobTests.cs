@@ -98,7 +98,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J1_SplashFadesTheLogoInThenLoadsTheMenu()
+	public void SplashFadesTheLogoInThenLoadsTheMenu()
 	{
 		Image logo = Find<Image>("Logo");
 		Assert.Equal(0f, logo.color.a);
@@ -112,7 +112,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J2_FirstMenuVisitShowsTheRequestedInterstitialOnce()
+	public void FirstMenuVisitShowsTheRequestedInterstitialOnce()
 	{
 		Menu();
 		Engine.Run(1f);
@@ -122,7 +122,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J3_VsCpuStartsTheGameWithTheCpuButNotWhileQuitting()
+	public void VsCpuStartsTheGameWithTheCpuButNotWhileQuitting()
 	{
 		MainMenu menu = Menu();
 		menu.OnCloseButton();
@@ -139,7 +139,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J4_VsHumanStartsATwoPlayerGameButNotWhileQuitting()
+	public void VsHumanStartsATwoPlayerGameButNotWhileQuitting()
 	{
 		MainMenu menu = Menu();
 		Find<Settings>("Settings").vsCPU = true;
@@ -156,14 +156,14 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J5_MoreGamesOpensTheStoreSearch()
+	public void MoreGamesOpensTheStoreSearch()
 	{
 		Menu().OnMoreGames();
 		Assert.Contains("Open URL: market://search?q=", output.ToString());
 	}
 
 	[Fact]
-	public void J6_CloseOpensTheQuitPanelNoClosesItYesQuits()
+	public void CloseOpensTheQuitPanelNoClosesItYesQuits()
 	{
 		MainMenu menu = Menu();
 		menu.OnCloseButton();
@@ -181,7 +181,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J7_BoardStartsWithFourDiscsAndP1sMovesMarked()
+	public void BoardStartsWithFourDiscsAndP1sMovesMarked()
 	{
 		Game game = OpenGame(false);
 		Engine.Run(0.5f);
@@ -199,7 +199,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J8_AMoveTurnsTheCapturedDiscAndPassesTheTurn()
+	public void AMoveTurnsTheCapturedDiscAndPassesTheTurn()
 	{
 		Game game = OpenGame(false);
 		Engine.Run(0.5f);
@@ -221,7 +221,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J9_CpuRepliesAfterItsDelayWithTheBestCell()
+	public void CpuRepliesAfterItsDelayWithTheBestCell()
 	{
 		Game game = OpenGame(true);
 		Engine.Run(0.5f);
@@ -236,7 +236,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J10_NoMovesNoticePassesTheTurn()
+	public void NoMovesNoticePassesTheTurn()
 	{
 		Game game = Play("11", "......XO", "........", "........", "........", "........", "........", "........", ".XO.....");
 		UIControl ui = Find<UIControl>("Canvas");
@@ -250,7 +250,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J11_AFullBoardEndsTheGameWithItsResult()
+	public void AFullBoardEndsTheGameWithItsResult()
 	{
 		string half = "OOOOXXXX";
 		Game game = Play("11", half, half, half, half, half, half, half, ".XOOXXXX");
@@ -262,7 +262,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void J12_ScoresFollowEveryMove()
+	public void ScoresFollowEveryMove()
 	{
 		OpenGame(false);
 		UIControl ui = Find<UIControl>("Canvas");
