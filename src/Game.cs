@@ -121,7 +121,7 @@ public class Game : MonoBehaviour
 			{
 				//Search
 				bool search = false;
-				bool dontPlace = false;
+				bool possibleMove = false;
 				int fieldValue = board[tx,ty];
 
 				// Only cells without a disc are candidates; a 3 left from an earlier pass is
@@ -132,60 +132,60 @@ public class Game : MonoBehaviour
 					search = SearchRight(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 				
 					search = SearchUp(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 
 					search = SearchLeft(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 
 					search = SearchDown(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 
 					search = SearchUpRight(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 
 					search = SearchUpLeft(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 
 					search = SearchDownRight(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 					search = false;
 
 					search = SearchDownLeft(playerForSearch, playerToFlip, tx, ty);
 					if(search)
 					{
-						dontPlace = true;
+						possibleMove = true;
 					}
 
 					// At least one direction captures, so the cell is a legal move.
-					if(dontPlace)
+					if(possibleMove)
 					{
 						//Dodadi mozen potez
 						board[tx,ty] = 3;
