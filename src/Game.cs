@@ -120,7 +120,6 @@ public class Game : MonoBehaviour
 			for(int ty = 1; ty < 9; ty++)
 			{
 				//Search
-				bool search = false;
 				bool possibleMove = false;
 				int fieldValue = board[tx,ty];
 
@@ -129,57 +128,42 @@ public class Game : MonoBehaviour
 				if(fieldValue == 0 || fieldValue == 3)
 				{	
 					//Jezici
-					search = SearchRight(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchRight(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 				
-					search = SearchUp(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchUp(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 
-					search = SearchLeft(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchLeft(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 
-					search = SearchDown(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchDown(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 
-					search = SearchUpRight(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchUpRight(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 
-					search = SearchUpLeft(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchUpLeft(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 
-					search = SearchDownRight(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchDownRight(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
-					search = false;
 
-					search = SearchDownLeft(playerForSearch, playerToFlip, tx, ty);
-					if(search)
+					if(SearchDownLeft(playerForSearch, playerToFlip, tx, ty))
 					{
 						possibleMove = true;
 					}
