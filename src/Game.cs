@@ -757,24 +757,22 @@ public class Game : MonoBehaviour
 		return false;
 	}
 
-	void AddForFlip(ArrayList al)
+	void AddForFlip(ArrayList flipList)
 	{
-		foreach(string s in al)
+		foreach(string s in flipList)
 		{
 			forFlip.Add(s);
 		}
 	}
 
-	void DoFlip(int f)
+	void DoFlip(int newPiece)
 	{
 		foreach(string s in forFlip)
 		{
-			char c0 = s[0];
-			char c1 = s[1];
 			// Names are parsed as two single digits, matching how they were built.
-			int x = int.Parse(c0.ToString());
-			int y = int.Parse(c1.ToString());
-			board[x,y] = f;
+			int x = int.Parse(s[0].ToString());
+			int y = int.Parse(s[1].ToString());
+			board[x,y] = newPiece;
 		}
 		CountPieces();
 		ChangePlayer();
