@@ -133,15 +133,10 @@ public class CPU : MonoBehaviour
 	void EvaluateMoves()
 	{
 		values = new ArrayList();
-		int evalValue = 0;
 
 		for(int i = 0; i < possibleMoves.Count; i++)
 		{
-			string pM = (string)possibleMoves[i];
-
-			evalValue = GetMoveValue(pM);
-
-			values.Add(evalValue);
+			values.Add(GetMoveValue((string)possibleMoves[i]));
 		}
 	}
 
