@@ -192,10 +192,8 @@ public class CPU : MonoBehaviour
 
 	void PlayRandomMove()
 	{
-		int moves = possibleMoves.Count;
-		int mToPlay = Random.Range(0, moves);
-		string name = (string)possibleMoves[mToPlay];
-		GameObject.Find(name).GetComponent<Field>().OnCPUClick();
+		int mToPlay = Random.Range(0, possibleMoves.Count);
+		GameObject.Find((string)possibleMoves[mToPlay]).GetComponent<Field>().OnCPUClick();
 	}
 
 	/// <summary>
